@@ -1,0 +1,4 @@
+public partial class ResetPwd
+{
+    protected global::System.Web.UI.WebControls.DropDownList ddlUerId;
+}
