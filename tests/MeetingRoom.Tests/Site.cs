@@ -100,13 +100,19 @@ public class Browser
         return Read(client.PostAsync(url + path, new FormUrlEncodedContent(form)).Result);
     }
 
-    // Clicks a LinkButton or a grid's link by its text, in the row that holds rowText.
-    public string Click(string path, string rowText, string linkText)
+    // Clicks a grid's link by its text, in the row that holds rowText, with the form changed as Post does.
+    public string Click(string path, string rowText, string linkText, params string[] changes)
     {
-        string row = Regex.Matches(Page, "<tr[^>]*>(?:(?!</tr>).)*</tr>", RegexOptions.Singleline).Cast<Match>()
+        string row = Regex.Matches(WebUtility.HtmlDecode(Page), "<tr[^>]*>(?:(?!</tr>).)*</tr>", RegexOptions.Singleline).Cast<Match>()
             .Select(m => m.Value).First(r => r.Contains(rowText) && r.Contains(">" + linkText + "<"));
         string target = Regex.Match(row, @"__doPostBack\('([^']*)',''\)""[^>]*>" + linkText + "<").Groups[1].Value;
-        return Post(path, "__EVENTTARGET", target, "__EVENTARGUMENT", "");
+        return Post(path, new[] { "__EVENTTARGET", target, "__EVENTARGUMENT", "" }.Concat(changes).ToArray());
+    }
+
+    // The name of the last page's field whose name ends with the given control id.
+    public string Field(string id)
+    {
+        return Regex.Match(Page, "name=\"([^\"]*\\$" + id + ")\"").Groups[1].Value;
     }
 
     public string Login(string id, string password)

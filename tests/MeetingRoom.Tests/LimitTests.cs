@@ -1,0 +1,36 @@
+using System.IO;
+using Xunit;
+
+public class LimitTests : IClassFixture<Site>
+{
+    private readonly Site site;
+
+    public LimitTests(Site site) { this.site = site; }
+
+    [Fact]
+    public void TheRegisterFileNamesTheCompanyAndTheTrialLimitsStillHold()
+    {
+        Browser admin = new Browser(site);
+        admin.Get("createregisterfiles.aspx");
+        admin.Post("createregisterfiles.aspx", "txtCompany", "甲乙公司", "BtnXML", "生成注册文件");
+        Assert.Contains("<Company>", File.ReadAllText(Path.Combine(site.Folder, "Register", "Register.xml")));
+        Assert.Contains("value=\"示例软件有限公司已授权甲乙公司使用会议室预订系统\"", admin.Get("Default.aspx"));
+        admin.Login("admin", "111111");
+        Assert.Contains("已授权甲乙公司使用会议室预订系统", admin.Get("top.aspx"));
+        Assert.Contains("已授权甲乙公司使用会议室预订系统", admin.Get("leFrm.aspx"));
+
+        admin.Get("RoomInfo.aspx");
+        for (int i = 1; i <= 5; i++)
+        {
+            Assert.Equal(new[] { "新增成功!" }, Browser.Alerts(admin.Post("RoomInfo.aspx", "txtRoomName", "Room" + i, "btnAdd", "新增")));
+        }
+        Assert.Equal(new[] { "已超系统限制！" }, Browser.Alerts(admin.Post("RoomInfo.aspx", "txtRoomName", "Room6", "btnAdd", "新增")));
+
+        admin.Get("userinfo.aspx");
+        for (int i = 1; i <= 20; i++)
+        {
+            Assert.Equal(new[] { "新增成功!" }, Browser.Alerts(admin.Post("userinfo.aspx", "txtUserID", "u" + i, "txtUserName", "u" + i, "ddlUser", "2", "btnAdd", "新增")));
+        }
+        Assert.Equal(new[] { "已超系统限制！" }, Browser.Alerts(admin.Post("userinfo.aspx", "txtUserID", "u21", "txtUserName", "u21", "ddlUser", "2", "btnAdd", "新增")));
+    }
+}
