@@ -1095,7 +1095,7 @@ public class BookRoom : System.Web.UI.Page
         strHtml = "<table border=1 >";
         TimeSpan spannum = ed - bd;
         int span = System.Math.Abs(spannum.Days + 1);
-        strHtml = strHtml + "<tr><td align=center style='BACKGROUND:lightskyblue;font-size:large' colspan=" + (span + 1).ToString() + "><strong>" + ddlSelectRoom.SelectedItem.Text.ToString() + "预订情况一览</strong></td></tr>";
+        strHtml = strHtml + "<tr><td align=center style='BACKGROUND:lightskyblue;font-size:large' colspan=" + (span + 1).ToString() + "><strong>" + DDLExcelRoom.SelectedItem.Text.ToString() + "预订情况一览</strong></td></tr>";
 
         bd = System.Convert.ToDateTime(strStar_date);
         ed = System.Convert.ToDateTime(strEnd_date);

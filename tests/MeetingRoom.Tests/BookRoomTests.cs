@@ -113,7 +113,9 @@ public class BookRoomTests : IClassFixture<Site>
     {
         string[] days = NextWeek(admin, "East");
         Book(admin, "Export", days[0], 16);
-        string xls = admin.Post("bookroom.aspx", "tb_Star_date", days[0], "tb_End_date", days[6], "div_btn_excel", "导出");
+        string east = Regex.Match(admin.Page, "<option[^>]*value=\"(\\d+)\">East<").Groups[1].Value;
+        NextWeek(admin, "West");
+        string xls = admin.Post("bookroom.aspx", "DDLExcelRoom", east, "tb_Star_date", days[0], "tb_End_date", days[6], "div_btn_excel", "导出");
         Assert.Equal("application/vnd.ms-excel", admin.Response.Content.Headers.ContentType.MediaType);
         Assert.Contains(".xls", admin.Response.Content.Headers.GetValues("Content-Disposition").First());
         Assert.Contains("East预订情况一览", xls);
