@@ -28,7 +28,16 @@ public class LoginTests : IClassFixture<Site>
     public void AWrongPasswordIsRefused()
     {
         Assert.Equal(new[] { "用户代号或用户密码不正确！" }, Browser.Alerts(browser.Login("admin", "111112")));
-        Assert.Contains("parent.location.href ='Default.aspx'", browser.Get("leFrm.aspx"));
+        Assert.Equal(new[] { "用户代号或用户密码不正确！" }, Browser.Alerts(browser.Login("nobody", "111111")));
+    }
+
+    [Fact]
+    public void EveryPageSendsAVisitorWithoutASessionToTheLogin()
+    {
+        foreach (string page in new[] { "top.aspx", "leFrm.aspx", "bookroom.aspx", "changepwd.aspx", "resetpwd.aspx", "RoomInfo.aspx", "userinfo.aspx" })
+        {
+            Assert.Contains("parent.location.href ='Default.aspx'", browser.Get(page));
+        }
     }
 
     [Fact]

@@ -3,16 +3,25 @@ using Xunit;
 public class PasswordTests : IClassFixture<Site>
 {
     private readonly Site site;
+    private readonly Browser admin;
 
-    public PasswordTests(Site site) { this.site = site; }
+    public PasswordTests(Site site)
+    {
+        this.site = site;
+        admin = new Browser(site);
+        admin.Login("admin", "111111");
+    }
+
+    private void AddUser(string id, string name)
+    {
+        admin.Get("userinfo.aspx");
+        admin.Post("userinfo.aspx", "txtUserID", id, "txtUserName", name, "ddlUser", "2", "btnAdd", "新增");
+    }
 
     [Fact]
     public void AUserChangesHisPassword()
     {
-        Browser admin = new Browser(site);
-        admin.Login("admin", "111111");
-        admin.Get("userinfo.aspx");
-        admin.Post("userinfo.aspx", "txtUserID", "qian", "txtUserName", "钱七", "ddlUser", "2", "btnAdd", "新增");
+        AddUser("qian", "钱七");
         Browser qian = new Browser(site);
         qian.Login("qian", "111111");
         qian.Get("changepwd.aspx");
@@ -20,9 +29,18 @@ public class PasswordTests : IClassFixture<Site>
         Assert.Equal(new[] { "密码修改成功！" }, Browser.Alerts(qian.Post("changepwd.aspx", "txtpwd", "111111", "txtnewpwd", "654321", "btnOK", "修改密码")));
         Assert.Contains("用户代号或用户密码不正确！", new Browser(site).Login("qian", "111111"));
         Assert.Contains("MainSys.aspx", new Browser(site).Login("qian", "654321"));
+    }
 
-        Assert.Contains("<option value=\"qian\">qian/钱七</option>", admin.Get("resetpwd.aspx"));
-        Assert.Equal(new[] { "密码已重置！" }, Browser.Alerts(admin.Post("resetpwd.aspx", "ddlUerId", "qian", "btnOK", "重置密码")));
-        Assert.Contains("MainSys.aspx", new Browser(site).Login("qian", "111111"));
+    [Fact]
+    public void AnAdministratorResetsAPasswordTo111111()
+    {
+        AddUser("zhou", "周九");
+        Browser zhou = new Browser(site);
+        zhou.Login("zhou", "111111");
+        zhou.Get("changepwd.aspx");
+        zhou.Post("changepwd.aspx", "txtpwd", "111111", "txtnewpwd", "forgotten", "btnOK", "修改密码");
+        Assert.Contains("<option value=\"zhou\">zhou/周九</option>", admin.Get("resetpwd.aspx"));
+        Assert.Equal(new[] { "密码已重置！" }, Browser.Alerts(admin.Post("resetpwd.aspx", "ddlUerId", "zhou", "btnOK", "重置密码")));
+        Assert.Contains("MainSys.aspx", new Browser(site).Login("zhou", "111111"));
     }
 }
