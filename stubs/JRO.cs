@@ -14,7 +14,7 @@ namespace JRO
             {
                 source.Open();
                 SqliteCommand vacuum = new SqliteCommand("VACUUM INTO @target", source.Inner);
-                vacuum.Parameters.AddWithValue("@target", new OleDbConnection(Destconnection).DataSource);
+                vacuum.Parameters.AddWithValue("@target", OleDbConnection.DataSourceOf(Destconnection));
                 vacuum.ExecuteNonQuery();
             }
         }

@@ -12,7 +12,6 @@ namespace System.Data.OleDb
 {
     public class OleDbConnection : IDisposable
     {
-        internal readonly string DataSource;
         internal readonly SqliteConnection Inner;
 
         static OleDbConnection()
@@ -23,8 +22,12 @@ namespace System.Data.OleDb
 
         public OleDbConnection(string connectionString)
         {
-            DataSource = Regex.Match(connectionString, "Data Source=([^;]*)").Groups[1].Value;
-            Inner = new SqliteConnection("Data Source=" + DataSource);
+            Inner = new SqliteConnection("Data Source=" + DataSourceOf(connectionString));
+        }
+
+        internal static string DataSourceOf(string connectionString)
+        {
+            return Regex.Match(connectionString, "Data Source=([^;]*)").Groups[1].Value;
         }
 
         public void Open() { Inner.Open(); }
@@ -86,8 +89,8 @@ namespace System.Data.OleDb
                 {
                     quoted = !quoted;
                 }
-                string next = sql.Substring(i + 1).TrimStart();
-                if (!quoted && sql[i] == '+' && (last == ']' || last == '\'') && next.Length > 0 && (next[0] == '[' || next[0] == '\''))
+                string next = !quoted && sql[i] == '+' ? sql.Substring(i + 1).TrimStart() : "";
+                if (next.Length > 0 && (last == ']' || last == '\'') && (next[0] == '[' || next[0] == '\''))
                 {
                     result.Append("||");
                 }
