@@ -12,9 +12,8 @@ public class BookRoomTests : IClassFixture<Site>
         this.site = site;
         admin = new Browser(site);
         admin.Login("admin", "111111");
-        admin.Get("RoomInfo.aspx");
-        admin.Post("RoomInfo.aspx", "txtRoomName", "East", "btnAdd", "新增");
-        admin.Post("RoomInfo.aspx", "txtRoomName", "West", "btnAdd", "新增");
+        admin.AddRoom("East");
+        admin.AddRoom("West");
     }
 
     // Opens next week of a room, so that every slot lies ahead.
@@ -76,9 +75,8 @@ public class BookRoomTests : IClassFixture<Site>
     [Fact]
     public void TheBookerOrAnAdministratorMayCancel()
     {
-        admin.Get("userinfo.aspx");
-        admin.Post("userinfo.aspx", "txtUserID", "booker", "txtUserName", "Booker", "ddlUser", "2", "btnAdd", "新增");
-        admin.Post("userinfo.aspx", "txtUserID", "other", "txtUserName", "Other", "ddlUser", "2", "btnAdd", "新增");
+        admin.AddUser("booker", "Booker", "2");
+        admin.AddUser("other", "Other", "2");
         Browser booker = new Browser(site), other = new Browser(site);
         booker.Login("booker", "111111");
         other.Login("other", "111111");

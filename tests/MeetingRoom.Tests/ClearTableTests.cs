@@ -10,10 +10,8 @@ public class ClearTableTests : IClassFixture<Site>
     {
         Browser admin = new Browser(site);
         Assert.Contains("MainSys.aspx", admin.Login("admin", "111111"));
-        admin.Get("RoomInfo.aspx");
-        admin.Post("RoomInfo.aspx", "txtRoomName", "Hall", "btnAdd", "新增");
-        admin.Get("userinfo.aspx");
-        admin.Post("userinfo.aspx", "txtUserID", "sun", "txtUserName", "孙八", "ddlUser", "2", "btnAdd", "新增");
+        admin.AddRoom("Hall");
+        admin.AddUser("sun", "孙八", "2");
         return admin;
     }
 
@@ -42,6 +40,6 @@ public class ClearTableTests : IClassFixture<Site>
         Assert.Equal("数据库初始化完成!", Clear(admin, "BtnClearAll"));
         Assert.Contains("MainSys.aspx", admin.Login("admin", "111111"));
         Assert.DoesNotContain(">Hall<", admin.Get("RoomInfo.aspx"));
-        Assert.Equal(new[] { "新增成功!" }, Browser.Alerts(admin.Post("RoomInfo.aspx", "txtRoomName", "Hall", "btnAdd", "新增")));
+        Assert.Equal(new[] { "新增成功!" }, admin.AddRoom("Hall"));
     }
 }

@@ -19,18 +19,16 @@ public class LimitTests : IClassFixture<Site>
         Assert.Contains("已授权甲乙公司使用会议室预订系统", admin.Get("top.aspx"));
         Assert.Contains("已授权甲乙公司使用会议室预订系统", admin.Get("leFrm.aspx"));
 
-        admin.Get("RoomInfo.aspx");
         for (int i = 1; i <= 5; i++)
         {
-            Assert.Equal(new[] { "新增成功!" }, Browser.Alerts(admin.Post("RoomInfo.aspx", "txtRoomName", "Room" + i, "btnAdd", "新增")));
+            Assert.Equal(new[] { "新增成功!" }, admin.AddRoom("Room" + i));
         }
-        Assert.Equal(new[] { "已超系统限制！" }, Browser.Alerts(admin.Post("RoomInfo.aspx", "txtRoomName", "Room6", "btnAdd", "新增")));
+        Assert.Equal(new[] { "已超系统限制！" }, admin.AddRoom("Room6"));
 
-        admin.Get("userinfo.aspx");
         for (int i = 1; i <= 20; i++)
         {
-            Assert.Equal(new[] { "新增成功!" }, Browser.Alerts(admin.Post("userinfo.aspx", "txtUserID", "u" + i, "txtUserName", "u" + i, "ddlUser", "2", "btnAdd", "新增")));
+            Assert.Equal(new[] { "新增成功!" }, admin.AddUser("u" + i, "u" + i, "2"));
         }
-        Assert.Equal(new[] { "已超系统限制！" }, Browser.Alerts(admin.Post("userinfo.aspx", "txtUserID", "u21", "txtUserName", "u21", "ddlUser", "2", "btnAdd", "新增")));
+        Assert.Equal(new[] { "已超系统限制！" }, admin.AddUser("u21", "u21", "2"));
     }
 }

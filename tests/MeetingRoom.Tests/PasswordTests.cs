@@ -12,16 +12,10 @@ public class PasswordTests : IClassFixture<Site>
         admin.Login("admin", "111111");
     }
 
-    private void AddUser(string id, string name)
-    {
-        admin.Get("userinfo.aspx");
-        admin.Post("userinfo.aspx", "txtUserID", id, "txtUserName", name, "ddlUser", "2", "btnAdd", "新增");
-    }
-
     [Fact]
     public void AUserChangesHisPassword()
     {
-        AddUser("qian", "钱七");
+        admin.AddUser("qian", "钱七", "2");
         Browser qian = new Browser(site);
         qian.Login("qian", "111111");
         qian.Get("changepwd.aspx");
@@ -34,7 +28,7 @@ public class PasswordTests : IClassFixture<Site>
     [Fact]
     public void AnAdministratorResetsAPasswordTo111111()
     {
-        AddUser("zhou", "周九");
+        admin.AddUser("zhou", "周九", "2");
         Browser zhou = new Browser(site);
         zhou.Login("zhou", "111111");
         zhou.Get("changepwd.aspx");

@@ -8,13 +8,12 @@ public class RoomTests : IClassFixture<Site>
     {
         admin = new Browser(site);
         admin.Login("admin", "111111");
-        admin.Get("RoomInfo.aspx");
     }
 
     [Fact]
     public void RoomsAreAddedQueriedRenamedAndDeleted()
     {
-        Assert.Equal(new[] { "新增成功!" }, Browser.Alerts(admin.Post("RoomInfo.aspx", "txtRoomName", "East", "btnAdd", "新增")));
+        Assert.Equal(new[] { "新增成功!" }, admin.AddRoom("East"));
         Assert.Contains(">East<", admin.Post("RoomInfo.aspx", "txtRoomName", "eas", "btnQuery", "查询"));
         admin.Click("RoomInfo.aspx", ">East<", "修改");
         Assert.Equal(new[] { "修改成功!" }, Browser.Alerts(admin.Click("RoomInfo.aspx", "East", "确定", admin.Field("txt_RoomName"), "West")));
@@ -28,10 +27,10 @@ public class RoomTests : IClassFixture<Site>
     [Fact]
     public void AnEmptyOrDuplicateNameIsRefusedOnAddAndRename()
     {
-        Assert.Equal(new[] { "会议室名称不能为空！" }, Browser.Alerts(admin.Post("RoomInfo.aspx", "txtRoomName", " ", "btnAdd", "新增")));
-        admin.Post("RoomInfo.aspx", "txtRoomName", "North", "btnAdd", "新增");
-        admin.Post("RoomInfo.aspx", "txtRoomName", "South", "btnAdd", "新增");
-        Assert.Equal(new[] { "该会议室已存在!" }, Browser.Alerts(admin.Post("RoomInfo.aspx", "txtRoomName", "north", "btnAdd", "新增")));
+        Assert.Equal(new[] { "会议室名称不能为空！" }, admin.AddRoom(" "));
+        admin.AddRoom("North");
+        admin.AddRoom("South");
+        Assert.Equal(new[] { "该会议室已存在!" }, admin.AddRoom("north"));
         admin.Get("RoomInfo.aspx");
         admin.Click("RoomInfo.aspx", ">North<", "修改");
         string edited = admin.Page;

@@ -121,6 +121,19 @@ public class Browser
         return Post("Default.aspx", "txtLoginName", id, "txtPassWord", password, "btnLogin", "登录");
     }
 
+    // Adds a room or a user on its administration page; answers the page's alerts.
+    public string[] AddRoom(string name)
+    {
+        Get("RoomInfo.aspx");
+        return Alerts(Post("RoomInfo.aspx", "txtRoomName", name, "btnAdd", "新增"));
+    }
+
+    public string[] AddUser(string id, string name, string role)
+    {
+        Get("userinfo.aspx");
+        return Alerts(Post("userinfo.aspx", "txtUserID", id, "txtUserName", name, "ddlUser", role, "btnAdd", "新增"));
+    }
+
     public static string[] Alerts(string html)
     {
         return Regex.Matches(html, @"alert\(\s*'([^']*)'\)").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();

@@ -10,13 +10,11 @@ public class UserTests : IClassFixture<Site>
         this.site = site;
         admin = new Browser(site);
         admin.Login("admin", "111111");
-        admin.Get("userinfo.aspx");
     }
 
     private string Add(string id, string name, string role)
     {
-        string[] alerts = Browser.Alerts(admin.Post("userinfo.aspx", "txtUserID", id, "txtUserName", name, "ddlUser", role, "btnAdd", "新增"));
-        return string.Join(" ", alerts);
+        return string.Join(" ", admin.AddUser(id, name, role));
     }
 
     [Fact]
