@@ -1407,7 +1407,7 @@ public class BookRoom : System.Web.UI.Page
     /// <returns></returns>
     protected string CutOutString(string strMsg, int iLength)
     {
-        if (System.Text.Encoding.Default.GetByteCount(strMsg) > iLength * 2)
+        if (System.Text.Encoding.GetEncoding("gb2312").GetByteCount(strMsg) > iLength * 2)
         {
             int index = 0;
             int maxLength = strMsg.Length;

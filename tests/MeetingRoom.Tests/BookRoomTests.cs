@@ -43,13 +43,13 @@ public class BookRoomTests : IClassFixture<Site>
     public void ARunOfSlotsIsBookedAndShownWithItsDetails()
     {
         string[] days = NextWeek(admin, "East");
-        Assert.Empty(Browser.Alerts(Book(admin, "Review", days[1], 18, 19, 27)));
+        Assert.Empty(Browser.Alerts(Book(admin, "周例会", days[1], 18, 19, 27)));
         Assert.Contains("rowspan=\"2\"", admin.Page);
-        Assert.Equal(2, Regex.Matches(admin.Page, @"showDiv\('管理员','Review','5','视讯设备','白板'\)"">Review<").Count);
+        Assert.Equal(2, Regex.Matches(admin.Page, @"showDiv\('管理员','周例会','5','视讯设备','白板'\)"">周例会<").Count);
         Assert.DoesNotContain("_" + days[1] + "18\"", admin.Page);
         Assert.Contains("_" + days[2] + "18\"", admin.Page);
         NextWeek(admin, "West");
-        Assert.DoesNotContain(">Review<", admin.Page);
+        Assert.DoesNotContain(">周例会<", admin.Page);
     }
 
     [Fact]
