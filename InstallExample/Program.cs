@@ -12,7 +12,13 @@ public class Program
     public static int Main(string[] args)
     {
         MyInstaller installer = new MyInstaller();
-        installer.Context = new InstallContext(null, args.Where(arg => arg != "/u").ToArray());
+        installer.Context = new InstallContext();
+        // As the Windows hosts do: each value keeps its case, and a key drops its leading '/' or '-'.
+        foreach (string arg in args.Where(arg => arg != "/u"))
+        {
+            string[] pair = arg.Split(new[] { '=' }, 2);
+            installer.Context.Parameters[pair[0].TrimStart('/', '-')] = pair.Length > 1 ? pair[1] : "";
+        }
         IDictionary state = new Hashtable();
         try
         {
