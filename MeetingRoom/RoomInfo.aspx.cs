@@ -134,6 +134,11 @@ public class RoomInfo : System.Web.UI.Page, System.Web.SessionState.IRequiresSes
 
     protected void dgA_UpdateCommand(object source, DataGridCommandEventArgs e)
     {
+        //未登录或不是管理员时不进行任何操作
+        if (Session["UserID"] == null || Session["Admin_flag"].ToString() != "1")
+        {
+            return;
+        }
         Label lbl = (Label)e.Item.FindControl("lblroom");
         string OldRoom = lbl.Text.Trim();
 
@@ -196,6 +201,11 @@ public class RoomInfo : System.Web.UI.Page, System.Web.SessionState.IRequiresSes
 
     protected void dgA_DeleteCommand(object source, DataGridCommandEventArgs e)
     {
+        //未登录或不是管理员时不进行任何操作
+        if (Session["UserID"] == null || Session["Admin_flag"].ToString() != "1")
+        {
+            return;
+        }
         string deleteCommand;
         string SelectMeeting;
         string DeleteRoomName;
@@ -242,6 +252,11 @@ public class RoomInfo : System.Web.UI.Page, System.Web.SessionState.IRequiresSes
     }
     protected void btnAdd_Click(object sender, EventArgs e)
     {
+        //未登录或不是管理员时不进行任何操作
+        if (Session["UserID"] == null || Session["Admin_flag"].ToString() != "1")
+        {
+            return;
+        }
         //统计会议室数量
         if (!Reg && GetNumByDBTable() >= 5)
         {

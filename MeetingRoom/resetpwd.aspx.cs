@@ -45,8 +45,8 @@ public partial class ResetPwd : System.Web.UI.Page
 
     protected void btnOK_Click(object sender, EventArgs e)
     {
-        //未登录时不进行任何操作
-        if (Session["UserID"] == null)
+        //未登录或不是管理员时不进行任何操作
+        if (Session["UserID"] == null || Session["Admin_flag"].ToString() != "1")
         {
             return;
         }

@@ -179,6 +179,11 @@ public partial class   UserInfo : System.Web.UI.Page
     //点确定按钮修改
     protected void dgA_UpdateCommand(object source, DataGridCommandEventArgs e)
     {
+        //未登录或不是管理员时不进行任何操作
+        if (Session["UserID"] == null || Session["Admin_flag"].ToString() != "1")
+        {
+            return;
+        }
         string s_strNewUserRole;
         string newUserName;
         DropDownList ddlList = (DropDownList)e.Item.FindControl("ddlUserRole");
@@ -223,6 +228,11 @@ public partial class   UserInfo : System.Web.UI.Page
     //点新增按钮
     protected void btnAdd_Click(object sender, EventArgs e)
     {
+        //未登录或不是管理员时不进行任何操作
+        if (Session["UserID"] == null || Session["Admin_flag"].ToString() != "1")
+        {
+            return;
+        }
         //控制试用版功能
         if (!Reg)
         {
@@ -350,6 +360,11 @@ public partial class   UserInfo : System.Web.UI.Page
     //点删除按钮
     protected void dgA_DeleteCommand1(object source, DataGridCommandEventArgs e)
     {
+        //未登录或不是管理员时不进行任何操作
+        if (Session["UserID"] == null || Session["Admin_flag"].ToString() != "1")
+        {
+            return;
+        }
         if (Session["UserId"].ToString().CompareTo(e.Item.Cells[0].Text.Trim()) == 0)
         {
             Page.RegisterStartupScript("RoomInfo", 

@@ -33,6 +33,9 @@ public class PasswordTests : IClassFixture<Site>
         zhou.Login("zhou", "111111");
         zhou.Get("changepwd.aspx");
         zhou.Post("changepwd.aspx", "txtpwd", "111111", "txtnewpwd", "forgotten", "btnOK", "修改密码");
+        zhou.Get("resetpwd.aspx");
+        Assert.Empty(Browser.Alerts(zhou.Post("resetpwd.aspx", "ddlUerId", "zhou", "btnOK", "重置密码")));
+        Assert.Contains("用户代号或用户密码不正确！", new Browser(site).Login("zhou", "111111"));
         Assert.Contains("<option value=\"zhou\">zhou/周九</option>", admin.Get("resetpwd.aspx"));
         Assert.Equal(new[] { "密码已重置！" }, Browser.Alerts(admin.Post("resetpwd.aspx", "ddlUerId", "zhou", "btnOK", "重置密码")));
         Assert.Contains("MainSys.aspx", new Browser(site).Login("zhou", "111111"));

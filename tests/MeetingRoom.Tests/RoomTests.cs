@@ -2,10 +2,12 @@ using Xunit;
 
 public class RoomTests : IClassFixture<Site>
 {
+    private readonly Site site;
     private readonly Browser admin;
 
     public RoomTests(Site site)
     {
+        this.site = site;
         admin = new Browser(site);
         admin.Login("admin", "111111");
     }
@@ -41,5 +43,16 @@ public class RoomTests : IClassFixture<Site>
         admin.Click("RoomInfo.aspx", ">North<", "删除");
         admin.Click("RoomInfo.aspx", ">South<", "删除");
         Assert.DoesNotContain(">South<", admin.Page);
+    }
+
+    [Fact]
+    public void OnlyAnAdministratorAddsRooms()
+    {
+        admin.AddUser("wu", "吴十", "2");
+        Browser wu = new Browser(site);
+        wu.Login("wu", "111111");
+        Assert.Empty(wu.AddRoom("Ghost"));
+        Assert.Empty(new Browser(site).AddRoom("Ghost"));
+        Assert.Equal(new[] { "新增成功!" }, admin.AddRoom("Ghost"));
     }
 }

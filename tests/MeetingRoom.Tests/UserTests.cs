@@ -67,6 +67,17 @@ public class UserTests : IClassFixture<Site>
     }
 
     [Fact]
+    public void OnlyAnAdministratorAddsUsers()
+    {
+        Add("chen", "陈一", "2");
+        Browser chen = new Browser(site);
+        chen.Login("chen", "111111");
+        Assert.Empty(chen.AddUser("ghost", "幽灵", "1"));
+        Assert.Empty(new Browser(site).AddUser("ghost", "幽灵", "1"));
+        Assert.Equal("新增成功!", Add("ghost", "幽灵", "1"));
+    }
+
+    [Fact]
     public void TheGridPagesByTen()
     {
         for (int i = 0; i < 11; i++)
