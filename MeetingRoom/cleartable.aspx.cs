@@ -21,7 +21,11 @@ public class ClearTable : System.Web.UI.Page
 
     protected void Page_Load(object sender, EventArgs e)
     {
-
+        //未登录或不是管理员时转向登录画面，不进行任何操作
+        if (Session["UserID"] == null || Session["Admin_flag"].ToString() != "1")
+        {
+            Response.Redirect("Default.aspx");
+        }
     }
     protected void BtnClearAll_Click(object sender, EventArgs e)
     {

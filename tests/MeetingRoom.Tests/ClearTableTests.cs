@@ -34,6 +34,20 @@ public class ClearTableTests : IClassFixture<Site>
     }
 
     [Fact]
+    public void OnlyAnAdministratorClearsTables()
+    {
+        Browser admin = AdminWithARoomAndAUser();
+        Browser sun = new Browser(site), visitor = new Browser(site);
+        sun.Login("sun", "111111");
+        foreach (Browser other in new[] { sun, visitor })
+        {
+            other.Page = admin.Get("cleartable.aspx");
+            Assert.Empty(Browser.Alerts(other.Post("cleartable.aspx", "BtnRoom", "x")));
+        }
+        Assert.Contains(">Hall<", admin.Get("RoomInfo.aspx"));
+    }
+
+    [Fact]
     public void ClearingAllCompactsAndTheDatabaseStillWorks()
     {
         Browser admin = AdminWithARoomAndAUser();
