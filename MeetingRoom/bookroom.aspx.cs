@@ -678,6 +678,12 @@ public class BookRoom : System.Web.UI.Page
 
         try
         {
+            //只有预订人或管理员可以取消预订
+            DataTable dtMeeting = GetEverydayMeeting(serial.ToString(), "");
+            if (dtMeeting.Rows.Count == 0 || !(BoolIsManager || StrSessionUserID.Equals(dtMeeting.Rows[0]["Upd_Userid"].ToString())))
+            {
+                return;
+            }
             StringBuilder strSql = new StringBuilder();
             strSql.Append(" Delete from Meeting Where Meeting.Serial =  " + serial + " ");
             SqlHelper.ExecuteNonQuery(strSql.ToString());
@@ -1050,6 +1056,11 @@ public class BookRoom : System.Web.UI.Page
     /// <param name="e"></param>
     protected void hidDelData_ValueChanged(object sender, EventArgs e)
     {
+        //未登录时不进行任何操作
+        if (Session["UserID"] == null)
+        {
+            return;
+        }
         string delMeetingId = hidDelData.Value;
         if (!string.IsNullOrEmpty(delMeetingId))
         {

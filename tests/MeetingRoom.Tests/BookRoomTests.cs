@@ -88,6 +88,9 @@ public class BookRoomTests : IClassFixture<Site>
         NextWeek(other, "West");
         Assert.Contains(">Mine<", other.Page);
         Assert.DoesNotMatch(@"deleteData\('\d+'\)", other.Page);
+        string week = other.Page;
+        Assert.Contains(">Mine<", other.Post("bookroom.aspx", "hidDelData", serial));
+        new Browser(site) { Page = week }.Post("bookroom.aspx", "hidDelData", serial);
         NextWeek(admin, "West");
         Assert.Contains("deleteData('" + serial + "')", admin.Page);
 
