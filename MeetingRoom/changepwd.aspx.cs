@@ -19,6 +19,11 @@ public partial class ChangePwd : System.Web.UI.Page
     }
     protected void btnOK_Click(object sender, EventArgs e)
     {
+        //未登录时不进行任何操作
+        if (Session["UserID"] == null)
+        {
+            return;
+        }
         string id = Session["UserId"].ToString();
         string password = Session["Password"].ToString();
         try
@@ -31,7 +36,7 @@ public partial class ChangePwd : System.Web.UI.Page
             sqlStr = string.Format(sqlStr, DesClass.Encode(txtnewpwd.Text.ToString().Trim()).Replace("'", "''"), id.Replace("'", "''"), DesClass.Encode(txtpwd.Text.ToString().Trim()).Replace("'", "''"));
             if (SqlHelper.ExecuteNonQuery(sqlStr) > 0)
             {
-                Session["Password"] = DesClass.Encode(txtnewpwd.Text.ToString().Trim());
+                Session["Password"] = txtnewpwd.Text.ToString().Trim();
                 Page.RegisterStartupScript(ChangePassWord, "<script language='javascript'>alert('密码修改成功！')</script>");
             }
             else

@@ -23,6 +23,9 @@ public class PasswordTests : IClassFixture<Site>
         Assert.Equal(new[] { "密码修改成功！" }, Browser.Alerts(qian.Post("changepwd.aspx", "txtpwd", "111111", "txtnewpwd", "654321", "btnOK", "修改密码")));
         Assert.Contains("用户代号或用户密码不正确！", new Browser(site).Login("qian", "111111"));
         Assert.Contains("MainSys.aspx", new Browser(site).Login("qian", "654321"));
+        Browser expired = new Browser(site);
+        expired.Get("changepwd.aspx");
+        Assert.Contains("parent.location.href ='Default.aspx'", expired.Post("changepwd.aspx", "txtpwd", "654321", "txtnewpwd", "111111", "btnOK", "修改密码"));
     }
 
     [Fact]
