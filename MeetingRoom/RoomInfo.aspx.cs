@@ -209,7 +209,7 @@ public class RoomInfo : System.Web.UI.Page, System.Web.SessionState.IRequiresSes
         string deleteCommand;
         string SelectMeeting;
         string DeleteRoomName;
-        if (dgA.EditItemIndex != -1)
+        if (e.Item.ItemIndex == dgA.EditItemIndex)
         {
             TextBox txt_RoomName = (TextBox)e.Item.FindControl("txt_RoomName");
             DeleteRoomName = Common.Qty(txt_RoomName.Text.Trim());

@@ -40,8 +40,9 @@ public class RoomTests : IClassFixture<Site>
         admin.Page = edited;
         Assert.Equal(new[] { "会议室名称输入不能为空!" }, Browser.Alerts(admin.Click("RoomInfo.aspx", "North", "确定", admin.Field("txt_RoomName"), "")));
         admin.Get("RoomInfo.aspx");
+        admin.Click("RoomInfo.aspx", ">North<", "修改");
+        Assert.Equal(new[] { "删除成功!" }, Browser.Alerts(admin.Click("RoomInfo.aspx", ">South<", "删除")));
         admin.Click("RoomInfo.aspx", ">North<", "删除");
-        admin.Click("RoomInfo.aspx", ">South<", "删除");
         Assert.DoesNotContain(">South<", admin.Page);
     }
 
