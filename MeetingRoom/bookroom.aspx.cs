@@ -513,7 +513,7 @@ public class BookRoom : System.Web.UI.Page
         //没有预订进行预订操作
         if (!string.IsNullOrEmpty(timeSpan))
         {
-            timeSpan = timeSpan.Substring(1, timeSpan.Length - 1);
+            timeSpan = hidTimeSpans.Value.Substring(1, hidTimeSpans.Value.Length - 1);
             string[] arrTime = timeSpan.Split(Convert.ToChar('œ'));
             //如果不等于空的话，证明有选择时间，将输入信息数据表中
             if (arrTime.Length > 0)
