@@ -131,6 +131,10 @@ public partial class   UserInfo : System.Web.UI.Page
                 dgA.CurrentPageIndex = 0;
                 BindGrid();
             }
+            else
+            {
+                Page.RegisterStartupScript("UserInfo", "<script language='javascript'>alert('数据库操作发生异常！')</script>");
+            }
         }
         finally
         {
@@ -390,7 +394,7 @@ public partial class   UserInfo : System.Web.UI.Page
         {
 
             Page.RegisterStartupScript("RoomInfo", "<script language='javascript'>alert('数据库操作发生异常！')</script>");
-
+            return;
         }
 
  #endregion
