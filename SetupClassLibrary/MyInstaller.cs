@@ -176,6 +176,7 @@ namespace SetupClassLibrary
                 lastSec++;
                 Thread.Sleep(1*1000);
             }
+            p.Dispose();
         }
 
         public void test()
@@ -250,8 +251,9 @@ namespace SetupClassLibrary
                 catch
                 {
                 }
-
+                e.Dispose();
             }
+            root.Dispose();
             // This returns one past the highest numeric child name. Non-numeric names are skipped
             // by the empty catch. For example, children 1, 2 and 5 give 6, and no numeric children
             // give 1.
@@ -271,6 +273,8 @@ namespace SetupClassLibrary
                 string iisPath = "W3SVC/" + serverID;
                 MessageBox.Show("IsWebSiteExists:" + iisPath);
 
+                // IIsWebServer is a class of the IIS WMI provider's namespace.
+                _scope = new ManagementScope(@"\\.\root\MicrosoftIISv2");
                 ManagementObjectSearcher query = new ManagementObjectSearcher(_scope, new ObjectQuery("SELECT * FROM IIsWebServer"));
                 ManagementObjectCollection queryCollection = query.Get();
                 foreach (ManagementObject mo in queryCollection)
