@@ -1,3 +1,5 @@
+using System.Web.SessionState;
+
 /// <summary>
 /// 公共方法
 /// </summary>
@@ -9,5 +11,13 @@ public class Common
     public static string Qty(string value)
     {
         return value.Replace("'", "''");
+    }
+
+    /// <summary>
+    /// 当前用户已登录且是管理员
+    /// </summary>
+    public static bool IsManager(HttpSessionState session)
+    {
+        return session["UserID"] != null && session["Admin_flag"].ToString() == "1";
     }
 }

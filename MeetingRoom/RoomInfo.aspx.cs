@@ -135,7 +135,7 @@ public class RoomInfo : System.Web.UI.Page, System.Web.SessionState.IRequiresSes
     protected void dgA_UpdateCommand(object source, DataGridCommandEventArgs e)
     {
         //未登录或不是管理员时不进行任何操作
-        if (Session["UserID"] == null || Session["Admin_flag"].ToString() != "1")
+        if (!Common.IsManager(Session))
         {
             return;
         }
@@ -202,7 +202,7 @@ public class RoomInfo : System.Web.UI.Page, System.Web.SessionState.IRequiresSes
     protected void dgA_DeleteCommand(object source, DataGridCommandEventArgs e)
     {
         //未登录或不是管理员时不进行任何操作
-        if (Session["UserID"] == null || Session["Admin_flag"].ToString() != "1")
+        if (!Common.IsManager(Session))
         {
             return;
         }
@@ -253,7 +253,7 @@ public class RoomInfo : System.Web.UI.Page, System.Web.SessionState.IRequiresSes
     protected void btnAdd_Click(object sender, EventArgs e)
     {
         //未登录或不是管理员时不进行任何操作
-        if (Session["UserID"] == null || Session["Admin_flag"].ToString() != "1")
+        if (!Common.IsManager(Session))
         {
             return;
         }

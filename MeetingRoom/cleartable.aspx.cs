@@ -22,7 +22,7 @@ public class ClearTable : System.Web.UI.Page
     protected void Page_Load(object sender, EventArgs e)
     {
         //未登录或不是管理员时转向登录画面，不进行任何操作
-        if (Session["UserID"] == null || Session["Admin_flag"].ToString() != "1")
+        if (!Common.IsManager(Session))
         {
             Response.Redirect("Default.aspx");
         }

@@ -46,7 +46,7 @@ public partial class ResetPwd : System.Web.UI.Page
     protected void btnOK_Click(object sender, EventArgs e)
     {
         //未登录或不是管理员时不进行任何操作
-        if (Session["UserID"] == null || Session["Admin_flag"].ToString() != "1")
+        if (!Common.IsManager(Session))
         {
             return;
         }

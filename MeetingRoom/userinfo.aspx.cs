@@ -184,7 +184,7 @@ public partial class   UserInfo : System.Web.UI.Page
     protected void dgA_UpdateCommand(object source, DataGridCommandEventArgs e)
     {
         //未登录或不是管理员时不进行任何操作
-        if (Session["UserID"] == null || Session["Admin_flag"].ToString() != "1")
+        if (!Common.IsManager(Session))
         {
             return;
         }
@@ -233,7 +233,7 @@ public partial class   UserInfo : System.Web.UI.Page
     protected void btnAdd_Click(object sender, EventArgs e)
     {
         //未登录或不是管理员时不进行任何操作
-        if (Session["UserID"] == null || Session["Admin_flag"].ToString() != "1")
+        if (!Common.IsManager(Session))
         {
             return;
         }
@@ -365,7 +365,7 @@ public partial class   UserInfo : System.Web.UI.Page
     protected void dgA_DeleteCommand1(object source, DataGridCommandEventArgs e)
     {
         //未登录或不是管理员时不进行任何操作
-        if (Session["UserID"] == null || Session["Admin_flag"].ToString() != "1")
+        if (!Common.IsManager(Session))
         {
             return;
         }
