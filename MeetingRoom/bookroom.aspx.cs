@@ -457,7 +457,7 @@ public class BookRoom : System.Web.UI.Page
         //判断是否已经被预定的时间
         string result = "以下时间已经被预订：\\n";
         string memo = Server.HtmlEncode(txt_MeetingMemo.Text.Replace("'", "’").Replace("\"", "”").Replace(":", "："));
-        string resulyTimeSpan;
+        string resultTimeSpan;
         string timeSpan = hidTimeSpans.Value;
         if (!string.IsNullOrEmpty(timeSpan))
         {
@@ -469,26 +469,26 @@ public class BookRoom : System.Web.UI.Page
                 //处理每日已选时间之间差一个时间次取消的情况
                 for (int i = 1;i <= 7;i++)
                 {
-                    resulyTimeSpan="";
+                    resultTimeSpan="";
                     Label day = (Label)rprMeeting.Items[0].FindControl("DateWeek" + i);
                     //查找当时的时间 
                     for (int j = 0; j < arrTime.Length;j++)
                     {
                         if (arrTime[j].IndexOf(day.Text) >= 0)
                         {
-                            resulyTimeSpan += arrTime[j].Substring(arrTime[j].Length - 2,2) + ",";
+                            resultTimeSpan += arrTime[j].Substring(arrTime[j].Length - 2,2) + ",";
                         }
                     }
 
                     //如果时间不为空的话，进行判断
-                    if (!string.IsNullOrEmpty(resulyTimeSpan))
+                    if (!string.IsNullOrEmpty(resultTimeSpan))
                     {
-                        resulyTimeSpan = resulyTimeSpan.Substring(0, resulyTimeSpan.Length - 1);
-                        string[] arrSelectTime = resulyTimeSpan.Split(',');
+                        resultTimeSpan = resultTimeSpan.Substring(0, resultTimeSpan.Length - 1);
+                        string[] arrSelectTime = resultTimeSpan.Split(',');
                         Array.Sort(arrSelectTime);
                         for (int j = 0; j < arrSelectTime.Length; j++)
                         {
-                            DataTable timeMeeting = ChenkData(day.Text, arrSelectTime[j],memo);
+                            DataTable timeMeeting = CheckData(day.Text, arrSelectTime[j],memo);
                             if (timeMeeting!=null && timeMeeting.Rows.Count > 0)
                             {
                                 result += "日期："+ day.Text;
@@ -521,22 +521,22 @@ public class BookRoom : System.Web.UI.Page
                 //处理每日已选时间之间差一个时间次取消的情况
                 for (int i = 1; i <= 7; i++)
                 {
-                    resulyTimeSpan = "";
+                    resultTimeSpan = "";
                     Label day = (Label)rprMeeting.Items[0].FindControl("DateWeek" + i);
                     //查找当时的时间 
                     for (int j = 0; j < arrTime.Length; j++)
                     {
                         if (arrTime[j].IndexOf(day.Text) >= 0)
                         {
-                            resulyTimeSpan += arrTime[j].Substring(arrTime[j].Length - 2, 2) + ",";
+                            resultTimeSpan += arrTime[j].Substring(arrTime[j].Length - 2, 2) + ",";
                         }
                     }
 
                     //如果时间不为空的话，进行判断
-                    if (!string.IsNullOrEmpty(resulyTimeSpan))
+                    if (!string.IsNullOrEmpty(resultTimeSpan))
                     {
-                        resulyTimeSpan = resulyTimeSpan.Substring(0, resulyTimeSpan.Length - 1);
-                        string[] arrSelectTime = resulyTimeSpan.Split(',');
+                        resultTimeSpan = resultTimeSpan.Substring(0, resultTimeSpan.Length - 1);
+                        string[] arrSelectTime = resultTimeSpan.Split(',');
                         Array.Sort(arrSelectTime);
 
                         string selectTime = "";
@@ -567,7 +567,7 @@ public class BookRoom : System.Web.UI.Page
     /// <param name="strTime"></param>
     /// <param name="strMeetingMemo">会议事由</param>
     /// <returns></returns>
-    private DataTable ChenkData(string date, string strTime, string strMeetingMemo)
+    private DataTable CheckData(string date, string strTime, string strMeetingMemo)
     {
         DataTable dtInfo = new DataTable();
         //检索信息语句
@@ -749,13 +749,13 @@ public class BookRoom : System.Web.UI.Page
                         HtmlTableCell tdMeetingContent = (HtmlTableCell)e.Item.FindControl("tdMeetingContent" + i);
 
                         //获取绑定的会议详细信息
-                        Label strMeeting = (Label)e.Item.FindControl("DateWeek" + i);
+                        Label lblMeeting = (Label)e.Item.FindControl("DateWeek" + i);
 
                         //判断数据库中的数据是否为空，不为空的话进行处理
-                        if (!string.IsNullOrEmpty(strMeeting.Text))
+                        if (!string.IsNullOrEmpty(lblMeeting.Text))
                         {
                             //分割会议信息
-                            string[] arrMeeting = strMeeting.Text.Split(Convert.ToChar('œ'));
+                            string[] arrMeeting = lblMeeting.Text.Split(Convert.ToChar('œ'));
 
                             //预订人
                             string username = arrMeeting[0];
@@ -769,13 +769,13 @@ public class BookRoom : System.Web.UI.Page
                             string ather = arrMeeting[5];
 
                             //获取单元格的跨度
-                            int colourningspan = 0;
-                            colourningspan = string.IsNullOrEmpty(arrMeeting[arrMeeting.Length - 1]) ? 0 : int.Parse(arrMeeting[arrMeeting.Length - 1]);
+                            int rowspan = 0;
+                            rowspan = string.IsNullOrEmpty(arrMeeting[arrMeeting.Length - 1]) ? 0 : int.Parse(arrMeeting[arrMeeting.Length - 1]);
 
                             //大于1证明至少会议时长至少半小时
-                            if (colourningspan >= 1)
+                            if (rowspan >= 1)
                             {
-                                tdMeetingContent.RowSpan = colourningspan;
+                                tdMeetingContent.RowSpan = rowspan;
                             }
                             else
                             {
@@ -784,7 +784,7 @@ public class BookRoom : System.Web.UI.Page
 
                             //格式化详细会议信息
                             string meetingsummary = arrMeeting[0] + "','" + arrMeeting[2] + "','" + arrMeeting[3] + "','" + device + "','" + ather;
-                            strMeeting.Text = "<table style=\"cursor:pointer; width:100%;\" ><tr><td align=\"left\" onclick=\"javascript:showDiv('" + meetingsummary + "')\">"
+                            lblMeeting.Text = "<table style=\"cursor:pointer; width:100%;\" ><tr><td align=\"left\" onclick=\"javascript:showDiv('" + meetingsummary + "')\">"
                                 + meetingmemo + "</td>";
 
                             //判断是否权限转让是否允许删除已预定会议
@@ -795,13 +795,13 @@ public class BookRoom : System.Web.UI.Page
 
                                 //当前时间小于或等于预定时间修改 时间判断修改为 日期小于，或日期小于或等于且时间时间片小于当前时间片开放删除权限
                                 if (DateTime.Now.Date <= startDate.AddDays(i - 1).Date && (DateTime.Now.Date != startDate.AddDays(i - 1).Date || (DateTime.Now.Date == startDate.AddDays(i - 1).Date && int.Parse(lblTimesliceID.Text) >= GetDateTimeNowTimeslice())))
-                                    strMeeting.Text = strMeeting.Text + "<td  align=\"top\" title=\"预订取消\"><image id=\"" + startDate.AddDays(i - 1).ToShortDateString() + lblTimesliceID.Text + "\" Src = \"images/del.png\" onmouseover=\"javascript:document.getElementById(this.id).src='images/del1.png'; \" onmouseout=\"javascript:document.getElementById(this.id).src='images/del.png';\" onclick=\"javascript:deleteData('"
+                                    lblMeeting.Text = lblMeeting.Text + "<td  align=\"top\" title=\"预订取消\"><image id=\"" + startDate.AddDays(i - 1).ToShortDateString() + lblTimesliceID.Text + "\" Src = \"images/del.png\" onmouseover=\"javascript:document.getElementById(this.id).src='images/del1.png'; \" onmouseout=\"javascript:document.getElementById(this.id).src='images/del.png';\" onclick=\"javascript:deleteData('"
                                         + arrMeeting[arrMeeting.Length - 2] + "')\"/></td>";
                             }
                             else
-                                strMeeting.Text = strMeeting.Text +
+                                lblMeeting.Text = lblMeeting.Text +
                                     "<td align=\"right\"  onclick=\"javascript:showDiv('" + meetingsummary + "')\">&nbsp;</td>";
-                            strMeeting.Text = strMeeting.Text +
+                            lblMeeting.Text = lblMeeting.Text +
                                     "</tr><tr><td  align=\"left\" colspan=\"2\" onclick=\"javascript:showDiv('" + meetingsummary + "')\" >"
                                     + "</td></tr><tr><td colspan=\"2\" align=\"left\" onclick=\"javascript:showDiv('" + meetingsummary + "')\" >"
                                     + "</td></tr></table>";
@@ -931,11 +931,11 @@ public class BookRoom : System.Web.UI.Page
     /// <summary>
     /// 获取某日期在该周一的日期
     /// </summary>
-    /// <param name="strDate">该周某日的日期</param>
+    /// <param name="date">该周某日的日期</param>
     /// <returns>本周星期一时间</returns>
-    private DateTime GetStartDateByDate(DateTime strDate)
+    private DateTime GetStartDateByDate(DateTime date)
     {
-        return strDate.AddDays(-GetWeek(strDate.DayOfWeek));
+        return date.AddDays(-GetWeek(date.DayOfWeek));
     }
 
     /// <summary>
@@ -1076,7 +1076,7 @@ public class BookRoom : System.Web.UI.Page
     /// <param name="e"></param>
     protected void div_btn_excel_Click(object sender, EventArgs e)
     {
-        HtmlToExecl(tb_Star_date.Text, tb_End_date.Text);
+        HtmlToExcel(tb_Star_date.Text, tb_End_date.Text);
         BindDataList();
     }
     #endregion
@@ -1085,9 +1085,9 @@ public class BookRoom : System.Web.UI.Page
 
     #region  导出方法
     /// <summary>
-    /// 将dataGird的数据转化为execl文件
+    /// 将dataGrid的数据转化为excel文件
     /// </summary>
-    protected void HtmlToExecl(string strStar_date, string strEnd_date)
+    protected void HtmlToExcel(string strStar_date, string strEnd_date)
     {
         DataTable table = GetWeekMeeting(strStar_date, strEnd_date);
         if (table ==null ||table.Rows.Count == 0)
