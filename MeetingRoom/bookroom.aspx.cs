@@ -250,7 +250,7 @@ public class BookRoom : System.Web.UI.Page
 
                 meeting = dtMeet.NewRow();
                 meeting["TimesliceID"] = i + 1;
-                meeting["TimesliceName"] = strTimes[i + 1].ToString();
+                meeting["TimesliceName"] = strTimes[i + 1];
                 dtMeet.Rows.Add(meeting);
             }
         }
@@ -301,7 +301,7 @@ public class BookRoom : System.Web.UI.Page
                                 if (rows.Length > 0)
                                 {
                                     DataRow r = rows[0];
-                                    r[i] = dr["UserName"] + Convert.ToString('œ') + dr["Upd_Userid"] + Convert.ToString('œ') + dr["MeetingMemo"] + Convert.ToString('œ') + dr["AttendantCount"] + Convert.ToString('œ') + dr["Device"] + Convert.ToString('œ') + dr["Ather"] + Convert.ToString('œ') + dr["Serial"] + Convert.ToString('œ') + "0";
+                                    r[i] = dr["UserName"] + "œ" + dr["Upd_Userid"] + "œ" + dr["MeetingMemo"] + "œ" + dr["AttendantCount"] + "œ" + dr["Device"] + "œ" + dr["Ather"] + "œ" + dr["Serial"] + "œ" + "0";
                                 }
                             }
                         }
@@ -309,7 +309,7 @@ public class BookRoom : System.Web.UI.Page
                         if (rows1.Length > 0)
                         {
                             DataRow r = rows1[0];
-                            r[i] = dr["UserName"] + Convert.ToString('œ') + dr["Upd_Userid"] + Convert.ToString('œ') + dr["MeetingMemo"] + Convert.ToString('œ') + dr["AttendantCount"] + Convert.ToString('œ') + dr["Device"] + Convert.ToString('œ') + dr["Ather"] + Convert.ToString('œ') + dr["Serial"] + Convert.ToString('œ') + i1;
+                            r[i] = dr["UserName"] + "œ" + dr["Upd_Userid"] + "œ" + dr["MeetingMemo"] + "œ" + dr["AttendantCount"] + "œ" + dr["Device"] + "œ" + dr["Ather"] + "œ" + dr["Serial"] + "œ" + i1;
                         }
                     }
                 }
@@ -348,11 +348,11 @@ public class BookRoom : System.Web.UI.Page
     private string GetMeetingDeviceName(string strEID)
     {
         string result = "";
-        if (strEID.ToString().Contains("1"))
+        if (strEID.Contains("1"))
         {
             result = "投影机";
         }
-        if (strEID.ToString().Contains("2"))
+        if (strEID.Contains("2"))
         {
             if (result == "")
             {
@@ -363,7 +363,7 @@ public class BookRoom : System.Web.UI.Page
                 result += ",视讯设备" ;
             }
         }
-        if (!strEID.ToString().Contains("1") && !strEID.ToString().Contains("2") && !strEID.ToString().Contains("3"))
+        if (!strEID.Contains("1") && !strEID.Contains("2") && !strEID.Contains("3"))
         {
             result = "无";
         }
@@ -462,7 +462,7 @@ public class BookRoom : System.Web.UI.Page
         if (!string.IsNullOrEmpty(timeSpan))
         {
             timeSpan = timeSpan.Substring(1, timeSpan.Length - 1);
-            string[] arrTime = timeSpan.Split(Convert.ToChar('œ'));
+            string[] arrTime = timeSpan.Split('œ');
             //判断已经预订的会议
             if (arrTime.Length > 0)
             {
@@ -514,7 +514,7 @@ public class BookRoom : System.Web.UI.Page
         if (!string.IsNullOrEmpty(timeSpan))
         {
             timeSpan = hidTimeSpans.Value.Substring(1, hidTimeSpans.Value.Length - 1);
-            string[] arrTime = timeSpan.Split(Convert.ToChar('œ'));
+            string[] arrTime = timeSpan.Split('œ');
             //如果不等于空的话，证明有选择时间，将输入信息数据表中
             if (arrTime.Length > 0)
             {
@@ -569,14 +569,13 @@ public class BookRoom : System.Web.UI.Page
     /// <returns></returns>
     private DataTable CheckData(string date, string strTime, string strMeetingMemo)
     {
-        DataTable dtInfo = new DataTable();
         //检索信息语句
         StringBuilder strSql = new StringBuilder();
         strSql.Append(" select * from Meeting where MeetingDate =");
         strSql.Append(" CDate('" + date + "') and TimeSpan like '%");
         strSql.Append(strTime.Replace("'", "''") + "%' and RoomId = ");
         strSql.Append(ddlSelectRoom.SelectedValue + "");
-        dtInfo = SqlHelper.SelectDataTable(strSql.ToString());
+        DataTable dtInfo = SqlHelper.SelectDataTable(strSql.ToString());
 
         return dtInfo;
     }
@@ -642,7 +641,7 @@ public class BookRoom : System.Web.UI.Page
             {
                 strEquipment += ",";
             }
-            strSql.Append(" '" + strEquipment.ToString().Trim() + "',");
+            strSql.Append(" '" + strEquipment.Trim() + "',");
             strSql.Append(" '" + Server.HtmlEncode(txt_qt.Text.Replace("\r\n", "").Replace("\n", "").Replace("'", "’").Replace("\"", "”").Replace(":", "：")) + "',");
             strSql.Append(" '" + Server.HtmlEncode(txt_MeetingMemo.Text.Replace("\r\n", "").Replace("\n", "").Replace("'", "’").Replace("\"", "”").Replace(":", "：")) + "',");
             strSql.Append(" '" + Session["UserID"].ToString().Trim() + "',");
@@ -755,7 +754,7 @@ public class BookRoom : System.Web.UI.Page
                         if (!string.IsNullOrEmpty(lblMeeting.Text))
                         {
                             //分割会议信息
-                            string[] arrMeeting = lblMeeting.Text.Split(Convert.ToChar('œ'));
+                            string[] arrMeeting = lblMeeting.Text.Split('œ');
 
                             //预订人
                             string username = arrMeeting[0];
@@ -769,8 +768,7 @@ public class BookRoom : System.Web.UI.Page
                             string ather = arrMeeting[5];
 
                             //获取单元格的跨度
-                            int rowspan = 0;
-                            rowspan = string.IsNullOrEmpty(arrMeeting[arrMeeting.Length - 1]) ? 0 : int.Parse(arrMeeting[arrMeeting.Length - 1]);
+                            int rowspan = string.IsNullOrEmpty(arrMeeting[arrMeeting.Length - 1]) ? 0 : int.Parse(arrMeeting[arrMeeting.Length - 1]);
 
                             //大于1证明至少会议时长至少半小时
                             if (rowspan >= 1)
@@ -896,9 +894,7 @@ public class BookRoom : System.Web.UI.Page
     /// <returns></returns>
     private int GetDateTimeNowTimeslice()
     {
-        int Time;
-        Time = DateTime.Now.Hour * 2 + (DateTime.Now.Minute < 30 ? 1 : 2);
-        return Time;
+        return DateTime.Now.Hour * 2 + (DateTime.Now.Minute < 30 ? 1 : 2);
     }
 
     #region 周切换
@@ -1106,7 +1102,7 @@ public class BookRoom : System.Web.UI.Page
         strHtml = "<table border=1 >";
         TimeSpan spannum = ed - bd;
         int span = System.Math.Abs(spannum.Days + 1);
-        strHtml = strHtml + "<tr><td align=center style='BACKGROUND:lightskyblue;font-size:large' colspan=" + (span + 1).ToString() + "><strong>" + DDLExcelRoom.SelectedItem.Text.ToString() + "预订情况一览</strong></td></tr>";
+        strHtml = strHtml + "<tr><td align=center style='BACKGROUND:lightskyblue;font-size:large' colspan=" + (span + 1).ToString() + "><strong>" + DDLExcelRoom.SelectedItem.Text + "预订情况一览</strong></td></tr>";
 
         bd = System.Convert.ToDateTime(strStar_date);
         ed = System.Convert.ToDateTime(strEnd_date);
@@ -1128,27 +1124,27 @@ public class BookRoom : System.Web.UI.Page
                 {
                     strHtml = strHtml + "<td align=center style='BACKGROUND:orangered'>";
                 }
-                switch ((int)bd.DayOfWeek)
+                switch (bd.DayOfWeek)
                 {
-                    case 1:
+                    case DayOfWeek.Monday:
                         strHtml = strHtml + "周一</td>";
                         break;
-                    case 2:
+                    case DayOfWeek.Tuesday:
                         strHtml = strHtml + "周二</td>";
                         break;
-                    case 3:
+                    case DayOfWeek.Wednesday:
                         strHtml = strHtml + "周三</td>";
                         break;
-                    case 4:
+                    case DayOfWeek.Thursday:
                         strHtml = strHtml + "周四</td>";
                         break;
-                    case 5:
+                    case DayOfWeek.Friday:
                         strHtml = strHtml + "周五</td>";
                         break;
-                    case 6:
+                    case DayOfWeek.Saturday:
                         strHtml = strHtml + "周六</td>";
                         break;
-                    case 0:
+                    case DayOfWeek.Sunday:
                         strHtml = strHtml + "周日</td>";
                         boolColor = !boolColor;
                         break;
@@ -1424,7 +1420,7 @@ public class BookRoom : System.Web.UI.Page
             int maxLength = strMsg.Length;
             for (int iStep = 0; iStep < iLength; iStep++)
             {
-                if (Convert.ToInt32(strMsg.ToCharArray()[iStep]) > 255)
+                if (strMsg[iStep] > 255)
                 {
                     index += 1;
                 }
