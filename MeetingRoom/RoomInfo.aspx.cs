@@ -152,12 +152,11 @@ public class RoomInfo : System.Web.UI.Page, System.Web.SessionState.IRequiresSes
         }
 
         //判断名称重复
-        DataTable tableData = new DataTable();
         string s = " select [RoomName] from Room where  [RoomName] = '" + Common.Qty(NewRoom) + "'";
         s += "and [RoomId] not in (select [RoomId] from Room where  [RoomName] = '" + Common.Qty(OldRoom) + "')";
         try
         {
-            tableData = SqlHelper.SelectDataTable(s);
+            DataTable tableData = SqlHelper.SelectDataTable(s);
             if (tableData.Rows.Count > 0)
             {
                 Page.RegisterStartupScript("AddRoomInfo", "<script language='javascript'>alert('该会议室已存在!')</script>");
@@ -274,11 +273,10 @@ public class RoomInfo : System.Web.UI.Page, System.Web.SessionState.IRequiresSes
         string insertCommand = "";
         int ret = 0;
         string RoomName = txtRoomName.Text.Trim();
-        DataTable tableData = new DataTable();
         string s = "select * from [Room] where [RoomName] = '" + Common.Qty(RoomName) + "'";
         try
         {
-            tableData = SqlHelper.SelectDataTable(s);
+            DataTable tableData = SqlHelper.SelectDataTable(s);
             if (tableData.Rows.Count > 0)
             {
                 Page.RegisterStartupScript("AddRoomInfo", "<script language='javascript'>alert('该会议室已存在!')</script>");

@@ -28,15 +28,14 @@ public partial class ChangePwd : System.Web.UI.Page
         string password = Session["Password"].ToString();
         try
         {
-            string sqlStr = "";
-            sqlStr = "UPDATE [users] \n";
+            string sqlStr = "UPDATE [users] \n";
             sqlStr += "SET [password] = '{0}' \n";
             sqlStr += "WHERE [userid] = '{1}'\n";
             sqlStr += "AND [password] = '{2}' \n";
-            sqlStr = string.Format(sqlStr, DesClass.Encode(txtnewpwd.Text.ToString().Trim()).Replace("'", "''"), id.Replace("'", "''"), DesClass.Encode(txtpwd.Text.ToString().Trim()).Replace("'", "''"));
+            sqlStr = string.Format(sqlStr, DesClass.Encode(txtnewpwd.Text.Trim()).Replace("'", "''"), id.Replace("'", "''"), DesClass.Encode(txtpwd.Text.Trim()).Replace("'", "''"));
             if (SqlHelper.ExecuteNonQuery(sqlStr) > 0)
             {
-                Session["Password"] = txtnewpwd.Text.ToString().Trim();
+                Session["Password"] = txtnewpwd.Text.Trim();
                 Page.RegisterStartupScript(ChangePassWord, "<script language='javascript'>alert('密码修改成功！')</script>");
             }
             else

@@ -85,11 +85,10 @@ public class ClearTable : System.Web.UI.Page
         try
         {
             //指令
-            string vstrSqlDeptCode = "";
-           vstrSqlDeptCode = " Delete from  " + tableName + " ";
+            string vstrSql = " Delete from  " + tableName + " ";
 
             //执行指令
-            SqlHelper.ExecuteNonQuery( vstrSqlDeptCode.ToString());
+            SqlHelper.ExecuteNonQuery( vstrSql);
 
         }
         catch
@@ -108,11 +107,10 @@ public class ClearTable : System.Web.UI.Page
         {
             string vpassword = DesClass.Encode("111111");
             //指令
-            string vstrSqlDeptCode = "";
-            vstrSqlDeptCode = " insert into [Users]([UserId],[UserName],[Password],[Admin_flag]) values ('admin','管理员','"+(vpassword ?? "").Replace("'", "''")+"','1')";
+            string vstrSql = " insert into [Users]([UserId],[UserName],[Password],[Admin_flag]) values ('admin','管理员','"+(vpassword ?? "").Replace("'", "''")+"','1')";
 
             //执行指令
-            SqlHelper.ExecuteNonQuery( vstrSqlDeptCode.ToString());
+            SqlHelper.ExecuteNonQuery( vstrSql);
 
         }
         catch

@@ -27,9 +27,7 @@ public partial class ResetPwd : System.Web.UI.Page
             //绑定用户名下拉框的内容
             try
             {
-                string SqlText = "";
-                SqlText = @"SELECT  [userid] + '/' + [username] AS [username], [userid] FROM [users]ORDER BY [userid]";
-                SqlText = String.Format(SqlText, Session["UserId"].ToString(), "1");
+                string SqlText = @"SELECT  [userid] + '/' + [username] AS [username], [userid] FROM [users]ORDER BY [userid]";
 
                 this.ddlUerId.DataSource = SqlHelper.SelectDataTable(SqlText);
                 this.ddlUerId.DataTextField = "username";
@@ -56,9 +54,7 @@ public partial class ResetPwd : System.Web.UI.Page
         {
             //更新数据
             String UserID = this.ddlUerId.SelectedValue;
-            String SqlText = "";
-            SqlText = "UPDATE [users] SET [password] = '{0}' WHERE [userid] = '{1}'";
-            SqlText = String.Format(SqlText, DesClass.Encode("111111"), UserID.Replace("'", "''"));
+            String SqlText = String.Format("UPDATE [users] SET [password] = '{0}' WHERE [userid] = '{1}'", DesClass.Encode("111111"), UserID.Replace("'", "''"));
             SqlHelper.ExecuteNonQuery(SqlText);
             if (SqlHelper.ExecuteNonQuery(SqlText) > 0)
             {

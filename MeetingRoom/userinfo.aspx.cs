@@ -287,8 +287,7 @@ public partial class   UserInfo : System.Web.UI.Page
         string strSQL = "select * from [Users] where [UserId] = '" + SqlText(add_UserID) + "'";
         try
         {
-            DataTable dt = new DataTable();
-            dt = SqlHelper.SelectDataTable(strSQL);
+            DataTable dt = SqlHelper.SelectDataTable(strSQL);
             if (dt.Rows.Count > 0)
             {
                 Page.RegisterStartupScript("AddUserInfo", "<script language='javascript'>alert('该用户代号已存在!')</script>");
@@ -331,10 +330,10 @@ public partial class   UserInfo : System.Web.UI.Page
         if ((e.Item.ItemType == ListItemType.Item) || (e.Item.ItemType == ListItemType.AlternatingItem)||(e.Item.ItemType == ListItemType.EditItem))
         {
             //找到每行最后一列(删除列)
-            TableCell WzCell = e.Item.Cells[4];
+            TableCell deleteCell = e.Item.Cells[4];
             //在每行的删除列插入JS方法
-            LinkButton WzlinkButton = (LinkButton)WzCell.Controls[0];           
-            WzlinkButton.Attributes.Add("onclick", "return confirm('您确定要删除此用户吗？');");
+            LinkButton deleteLinkButton = (LinkButton)deleteCell.Controls[0];           
+            deleteLinkButton.Attributes.Add("onclick", "return confirm('您确定要删除此用户吗？');");
         }
         if (e.Item.ItemType == ListItemType.EditItem)
         {
@@ -381,9 +380,9 @@ public partial class   UserInfo : System.Web.UI.Page
         {
             string str = "select * from Meeting where [Upd_Userid] = '" + SqlText(e.Item.Cells[0].Text.Trim()) + "'";
 
-            DataTable RoomNumGetDT = SqlHelper.SelectDataTable(str);
+            DataTable MeetingDT = SqlHelper.SelectDataTable(str);
 
-                if (RoomNumGetDT.Rows.Count > 0)
+                if (MeetingDT.Rows.Count > 0)
                 {
                     Page.RegisterStartupScript("RoomInfo",
                                                 "<script language='javascript'>alert('该用户有预订会议室记录，不能删除!')</script>");
@@ -444,12 +443,11 @@ public partial class   UserInfo : System.Web.UI.Page
     {
         string ch;
         int i, j;
-        string gpas;
-        gpas = "1234567890abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ";
+        string allowedChars = "1234567890abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ";
         for (i = 0; i < str.Length; i++)
         {
             ch = str.Substring(i, 1);
-            j = gpas.IndexOf(ch);
+            j = allowedChars.IndexOf(ch);
             if (j == -1)
                 return false;
         }
