@@ -107,7 +107,7 @@ namespace SetupClassLibrary
 
             string webVDir = this.Context.Parameters["targetvdir"];//获取虚拟目录名称
 
-            #region verify tool use
+            #region verify virtual directory
             // An empty or blank virtual directory name throws here, after base.Install, so the
             // whole installation rolls back.
             if("" == webVDir.Trim())
@@ -197,19 +197,16 @@ namespace SetupClassLibrary
         public bool SetFolderSystemRights(string strSitePath, string strUserName)
         {
             bool success;
-            string strUser = strUserName;
-            FileSystemRights Rights= (FileSystemRights)0;
             // This grants write, read/execute and delete only, not full control or permission
             // changes.
-            Rights = Rights | FileSystemRights.Write | FileSystemRights.ReadAndExecute | FileSystemRights.Delete;
+            FileSystemRights Rights = FileSystemRights.Write | FileSystemRights.ReadAndExecute | FileSystemRights.Delete;
             DirectoryInfo info = new DirectoryInfo(strSitePath);
             DirectorySecurity ds = info.GetAccessControl();
-            InheritanceFlags inherits = InheritanceFlags.None;
             // ContainerInherit with ObjectInherit makes subfolders and files created later in DB
             // receive the same rights. PropagationFlags.None also applies the rule to the entry
             // itself.
-            inherits = InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit;
-            FileSystemAccessRule systemRule = new FileSystemAccessRule(strUser, Rights, inherits, PropagationFlags.None, AccessControlType.Allow);
+            InheritanceFlags inherits = InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit;
+            FileSystemAccessRule systemRule = new FileSystemAccessRule(strUserName, Rights, inherits, PropagationFlags.None, AccessControlType.Allow);
             // Add merges this rule into any existing allow rule for the same account. success
             // reports whether the ACL was changed.
             ds.ModifyAccessRule(AccessControlModification.Add, systemRule, out success);
@@ -257,7 +254,7 @@ namespace SetupClassLibrary
             // This returns one past the highest numeric child name. Non-numeric names are skipped
             // by the empty catch. For example, children 1, 2 and 5 give 6, and no numeric children
             // give 1.
-            return iMaxNumber = iMaxNumber + 1;
+            return iMaxNumber + 1;
         }
 
         /// <summary>
@@ -297,7 +294,7 @@ namespace SetupClassLibrary
 
         #endregion
 
-        #region wirte web.config
+        #region write web.config
         /// <summary>
         ///  write web.config
         /// </summary>
